@@ -1,0 +1,11 @@
+using System.Web.UI;
+
+namespace Enterprise.LocalTransport.Mobile.WebService
+{
+    /// <summary>
+    /// Description: The webpage start up.
+    /// </summary>
+    public class Default : BasePage
+    {
+    }
+}
