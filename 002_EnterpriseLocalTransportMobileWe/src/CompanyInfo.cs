@@ -4,7 +4,6 @@ using System.ComponentModel;
 using System.Web.UI;
 using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
-using Enterprise.MasterFiles.Business.Proxy;
 using Enterprise.MasterFiles.Business;
 
 namespace Enterprise.LocalTransport.Mobile.WebService

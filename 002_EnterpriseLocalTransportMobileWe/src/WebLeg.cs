@@ -6,7 +6,6 @@ using Enterprise.MasterFiles.Business;
 using Enterprise.Integration;
 using CargoWise.Types;
 using Enterprise.ZArchitecture.Business;
-using Enterprise.MasterFiles.Integration;
 using System.Xml.Serialization;
 using CargoWise.Schema;
 using Enterprise.ZArchitecture.Schema;
