@@ -49,14 +49,15 @@ namespace CargoWise.ApplicationContext
             get { return current == null ? null : new BusinessObjectFactory().LoadTop1<GlbStaff>(new ZQuery(GlbStaffSchema.GS_LoginName, current.LoginName)); }
         }
 
-        /// <summary>The branch of the user context, or else the first active branch by code.</summary>
+        /// <summary>The branch of the user context, or else (none, or not on file) the first active branch by code.</summary>
         public GlbBranch CurrentBranch
         {
             get
             {
                 var factory = new BusinessObjectFactory();
-                if (current != null)
-                    return factory.Load<GlbBranch>(current.Branch);
+                var branch = current == null ? null : factory.Load<GlbBranch>(current.Branch);
+                if (branch != null)
+                    return branch;
                 var branches = factory.Load<GlbBranch>(new ZQuery());
                 branches.RemoveAll(b => !b.GB_IsActive);
                 branches.Sort((a, b) => string.CompareOrdinal(a.GB_Code, b.GB_Code));
