@@ -20,7 +20,8 @@ namespace CargoWise.Data
 
         internal static SqliteConnection Open()
         {
-            var connection = new SqliteConnection("Data Source=" + DatabaseName + ";Default Timeout=30");
+            // Enlist=false: under Mono, WCF leaves an ambient transaction on the thread that opened the service.
+            var connection = new SqliteConnection("Data Source=" + DatabaseName + ";Default Timeout=30;Enlist=false");
             connection.Open();
             return connection;
         }

@@ -3,12 +3,14 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.ComponentModel;
 using System.Data;
 using System.Globalization;
 using System.Linq;
 using System.Reflection;
 using System.Runtime.CompilerServices;
 using System.Text;
+using CargoWise.ComponentModel;
 using CargoWise.Data;
 using CargoWise.Schema;
 using CargoWise.Types;
@@ -61,10 +63,11 @@ namespace CargoWise.EntityFramework
     /// <summary>
     /// Base of the business objects. Column values are kept as the database holds them; typed
     /// properties read and write them by their own name. Objects without a Table attribute are
-    /// not stored.
+    /// not stored. For data binding, a property named "A+B" is the property B of the object that
+    /// property A holds (see PathProperties).
     /// </summary>
     [Serializable]
-    public abstract class BusinessObject
+    public abstract class BusinessObject : ICustomTypeDescriptor
     {
         internal readonly Dictionary<string, object> Values = new Dictionary<string, object>(StringComparer.OrdinalIgnoreCase);
         internal readonly HashSet<string> Changed = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
@@ -174,15 +177,52 @@ namespace CargoWise.EntityFramework
             errors.Remove(propertyName);
         }
 
-        /// <summary>Runs the pre-save checks; true when no property has a message.</summary>
+        /// <summary>When true, property setters leave their checks to Validate.</summary>
+        public bool IsValidationSuspended { get; set; }
+
+        protected ZPropertyInfo GetZPropertyInfo(string propertyName)
+        {
+            return new ZPropertyInfo(this, propertyName);
+        }
+
+        /// <summary>Sets a property kept in a field of the object, not in a column.</summary>
+        protected void SetNonPersistentPropertyValue<T>(ZPropertyInfo info, ref T field, T value)
+        {
+            field = value;
+        }
+
+        /// <summary>Runs the [MaxLength] and pre-save checks; true when no property has a message.</summary>
         public bool Validate()
         {
             errors.Clear();
+            foreach (var property in GetType().GetProperties())
+            {
+                var max = (MaxLengthAttribute)Attribute.GetCustomAttribute(property, typeof(MaxLengthAttribute));
+                if (max != null && Convert.ToString(property.GetValue(this)).Length > max.Length)
+                    AddError(property.Name, string.Format("{0} may have at most {1} characters.", ZPropertyInfo.Words(property.Name), max.Length));
+            }
             RunPreSaveValidationCore();
             return !HasErrors;
         }
 
         protected virtual void RunPreSaveValidationCore() { }
+
+        #endregion
+
+        #region ICustomTypeDescriptor: the reflected properties, plus "A+B" paths
+
+        AttributeCollection ICustomTypeDescriptor.GetAttributes() { return TypeDescriptor.GetAttributes(this, true); }
+        string ICustomTypeDescriptor.GetClassName() { return TypeDescriptor.GetClassName(this, true); }
+        string ICustomTypeDescriptor.GetComponentName() { return null; }
+        TypeConverter ICustomTypeDescriptor.GetConverter() { return TypeDescriptor.GetConverter(this, true); }
+        EventDescriptor ICustomTypeDescriptor.GetDefaultEvent() { return null; }
+        PropertyDescriptor ICustomTypeDescriptor.GetDefaultProperty() { return null; }
+        object ICustomTypeDescriptor.GetEditor(Type editorBaseType) { return null; }
+        EventDescriptorCollection ICustomTypeDescriptor.GetEvents() { return TypeDescriptor.GetEvents(this, true); }
+        EventDescriptorCollection ICustomTypeDescriptor.GetEvents(Attribute[] attributes) { return TypeDescriptor.GetEvents(this, attributes, true); }
+        PropertyDescriptorCollection ICustomTypeDescriptor.GetProperties() { return new PathProperties(TypeDescriptor.GetProperties(this, true)); }
+        PropertyDescriptorCollection ICustomTypeDescriptor.GetProperties(Attribute[] attributes) { return new PathProperties(TypeDescriptor.GetProperties(this, attributes, true)); }
+        object ICustomTypeDescriptor.GetPropertyOwner(PropertyDescriptor pd) { return this; }
 
         #endregion
     }
@@ -225,6 +265,89 @@ namespace CargoWise.EntityFramework
 
         public IEnumerator<T> GetEnumerator() { return Items.GetEnumerator(); }
         IEnumerator IEnumerable.GetEnumerator() { return GetEnumerator(); }
+    }
+
+    /// <summary>
+    /// The properties of a business object; Find also answers a path "A+B" (the property B of the
+    /// object that property A holds), as grids and data keys name related values.
+    /// </summary>
+    internal class PathProperties : PropertyDescriptorCollection
+    {
+        public PathProperties(PropertyDescriptorCollection properties)
+            : base(properties.Cast<PropertyDescriptor>().ToArray())
+        {
+        }
+
+        public override PropertyDescriptor Find(string name, bool ignoreCase)
+        {
+            var plus = name.IndexOf('+');
+            if (plus < 0)
+                return base.Find(name, ignoreCase);
+            var first = base.Find(name.Substring(0, plus), ignoreCase);
+            return first == null ? null : new PathProperty(name, first, name.Substring(plus + 1), ignoreCase);
+        }
+    }
+
+    internal class PathProperty : PropertyDescriptor
+    {
+        readonly PropertyDescriptor first;
+        readonly string rest;
+        readonly bool ignoreCase;
+
+        public PathProperty(string name, PropertyDescriptor first, string rest, bool ignoreCase)
+            : base(name, null)
+        {
+            this.first = first;
+            this.rest = rest;
+            this.ignoreCase = ignoreCase;
+        }
+
+        PropertyDescriptor Next(object owner)
+        {
+            return owner == null ? null : TypeDescriptor.GetProperties(owner).Find(rest, ignoreCase);
+        }
+
+        public override object GetValue(object component)
+        {
+            var owner = first.GetValue(component);
+            var next = Next(owner);
+            return next == null ? null : next.GetValue(owner);
+        }
+
+        public override Type ComponentType { get { return first.ComponentType; } }
+        public override bool IsReadOnly { get { return true; } }
+        public override Type PropertyType { get { return typeof(object); } }
+        public override bool CanResetValue(object component) { return false; }
+        public override void ResetValue(object component) { }
+        public override void SetValue(object component, object value) { throw new NotSupportedException(); }
+        public override bool ShouldSerializeValue(object component) { return false; }
+    }
+
+    /// <summary>A list of business objects that sorts by a property name (or "A+B" path).</summary>
+    public class BusinessObjectList<T> : List<T> where T : BusinessObject
+    {
+        public BusinessObjectList() { }
+
+        public BusinessObjectList(IEnumerable<T> items) : base(items) { }
+
+        public void ApplySort(string propertyName, ListSortDirection direction)
+        {
+            Func<T, object> value = item => TypeDescriptor.GetProperties(item).Find(propertyName, true).GetValue(item);
+            var sorted = direction == ListSortDirection.Ascending ? this.OrderBy(value, Comparer<object>.Default).ToList() : this.OrderByDescending(value, Comparer<object>.Default).ToList();
+            Clear();
+            AddRange(sorted);
+        }
+
+        /// <summary>Sorts by a grid's sort expression ("Name" or "Name DESC"); empty leaves the order.</summary>
+        public BusinessObjectList<T> SortBy(string expression)
+        {
+            if (!string.IsNullOrEmpty(expression))
+            {
+                var parts = expression.Trim().Split(' ');
+                ApplySort(parts[0], parts.Length > 1 && parts[1].Equals("DESC", StringComparison.OrdinalIgnoreCase) ? ListSortDirection.Descending : ListSortDirection.Ascending);
+            }
+            return this;
+        }
     }
 
     /// <summary>A WHERE clause built from column conditions; values become parameters.</summary>

@@ -1,8 +1,14 @@
 // Replacement written for this project: the master file business objects (staff, groups,
-// companies, branches, departments, places, countries, organisations).
+// companies, branches, departments, places, countries, organisations and their contacts), and the
+// e-mail that sends a contact their password.
 using System;
+using System.Configuration;
+using System.IO;
+using System.Net.Configuration;
+using System.Net.Mail;
 using CargoWise.EntityFramework;
 using CargoWise.Types;
+using Enterprise.ZArchitecture.Business;
 using Enterprise.ZArchitecture.Core;
 using Enterprise.ZArchitecture.Schema;
 
@@ -144,6 +150,18 @@ namespace Enterprise.MasterFiles.Business
 
         public ZString Code { get { return RN_Code; } }
         public ZString Description { get { return RN_Desc; } }
+
+        /// <summary>The country of the code, or null.</summary>
+        public static RefCountry LoadFromCountryCode(BusinessObjectFactory factory, string code)
+        {
+            return string.IsNullOrEmpty(code) ? null : factory.LoadTop1<RefCountry>(new ZQuery(RefCountrySchema.RN_Code, code));
+        }
+    }
+
+    /// <summary>Every country on file.</summary>
+    public class RefCountryCollection : BusinessObjectList<RefCountry>
+    {
+        public RefCountryCollection(BusinessObjectFactory factory) : base(factory.Load<RefCountry>(new ZQuery())) { }
     }
 
     [Table("OrgHeader", "OH")]
@@ -151,5 +169,83 @@ namespace Enterprise.MasterFiles.Business
     {
         public ZString OH_Code { get => Get<ZString>(); set => Set(value); }
         public ZString OH_FullName { get => Get<ZString>(); set => Set(value); }
+    }
+
+    /// <summary>A person at an organisation (OC_OH), with an e-mail address.</summary>
+    [Table("OrgContact", "OC")]
+    public class OrgContact : BusinessObject
+    {
+        public ZGuid OC_OH { get => Get<ZGuid>(); set => Set(value); }
+        public ZString OC_ContactName { get => Get<ZString>(); set => Set(value); }
+        public ZString OC_Email { get => Get<ZString>(); set => Set(value); }
+    }
+
+    /// <summary>Whose password an e-mail sends: the record (its key and factory), its address, name and new password.</summary>
+    public interface IPasswordEmailSource
+    {
+        BusinessObjectFactory Factory { get; }
+        ZGuid PK { get; }
+        string EmailAddress { get; }
+        string FullName { get; }
+        string Password { get; }
+    }
+
+    /// <summary>
+    /// Sends the user name (the e-mail address) and password to the source's address, then by
+    /// default adds a note (StmNote) to the source's record and saves its factory.
+    /// </summary>
+    public class ContactPasswordEmail
+    {
+        readonly IPasswordEmailSource source;
+
+        public ContactPasswordEmail(IPasswordEmailSource source)
+        {
+            this.source = source;
+            ShouldSaveBizOFactoryOnSent = true;
+            ShouldAddNoteAndEvent = true;
+        }
+
+        public bool ShouldSaveBizOFactoryOnSent { get; set; }
+        public bool ShouldAddNoteAndEvent { get; set; }
+
+        public void SendEmail()
+        {
+            Mailer.Send(source.EmailAddress, "Your login details", string.Format(
+                "Dear {0},\r\n\r\nYour user name is: {1}\r\nYour password is: {2}\r\n", source.FullName, source.EmailAddress, source.Password), false);
+            if (ShouldAddNoteAndEvent)
+            {
+                var note = source.Factory.New<StmNote>();
+                note.ST_ParentID = source.PK;
+                note.ST_Description = "Password Email";
+                note.ST_NoteData = string.Format("Login details e-mailed to {0} on {1:yyyy-MM-dd HH:mm:ss} UTC.", source.EmailAddress, DateTime.UtcNow);
+            }
+            if (ShouldSaveBizOFactoryOnSent)
+                source.Factory.Save();
+        }
+    }
+
+    /// <summary>
+    /// Sends mail through SmtpClient as the site's configuration (system.net/mailSettings/smtp) says.
+    /// Mono's SmtpClient reads only the host from it, so the pickup folder is applied here; a relative
+    /// folder is taken from the application's root, and made when missing.
+    /// </summary>
+    internal static class Mailer
+    {
+        internal static void Send(string to, string subject, string body, bool isHtml)
+        {
+            var smtp = ConfigurationManager.GetSection("system.net/mailSettings/smtp") as SmtpSection;
+            var from = smtp == null || string.IsNullOrEmpty(smtp.From) ? "certification@localhost" : smtp.From;
+            using (var message = new MailMessage(from, to, subject, body) { IsBodyHtml = isHtml })
+            using (var client = new SmtpClient())
+            {
+                if (smtp != null && smtp.DeliveryMethod == SmtpDeliveryMethod.SpecifiedPickupDirectory)
+                {
+                    client.DeliveryMethod = SmtpDeliveryMethod.SpecifiedPickupDirectory;
+                    client.PickupDirectoryLocation = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, smtp.SpecifiedPickupDirectory.PickupDirectoryLocation);
+                    Directory.CreateDirectory(client.PickupDirectoryLocation);
+                }
+                client.Send(message);
+            }
+        }
     }
 }

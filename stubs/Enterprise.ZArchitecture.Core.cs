@@ -1,4 +1,5 @@
-// Replacement written for this project: security tokens and password hashes.
+// Replacement written for this project: security tokens, password hashes, and the site's strings
+// (Res and its constants C).
 using System;
 using System.Security.Cryptography;
 using System.Text;
@@ -27,5 +28,31 @@ namespace Enterprise.ZArchitecture.Core
             using (var sha = SHA256.Create())
                 return Convert.ToBase64String(sha.ComputeHash(Encoding.UTF8.GetBytes(text)));
         }
+    }
+
+    /// <summary>The site's strings. Each text is the default given in the call, or the constant's own text.</summary>
+    public static class Res
+    {
+        /// <summary>The default text, formatted with the arguments when there are any.</summary>
+        public static string _GetString(int id, string key, string defaultText, params object[] args)
+        {
+            return args == null || args.Length == 0 ? defaultText : string.Format(defaultText, args);
+        }
+
+        /// <summary>The text of a constant of C.</summary>
+        public static string Get(string text)
+        {
+            return text;
+        }
+    }
+
+    /// <summary>The string constants that Res.Get reads: the words of their names.</summary>
+    public static class C
+    {
+        public const string Blank_Select_a_country = "Please select a country";
+        public const string System_Global = "Global";
+        public const string Label_Login_Failed = "Login Failed";
+        public const string Label_Unauthorized_Page_Request = "Unauthorized Page Request";
+        public const string Label_You_are_not_authorized_to_view_this_page = "You are not authorized to view this page";
     }
 }

@@ -34,3 +34,27 @@ CREATE TABLE JobCartageLeg (JU_PK TEXT PRIMARY KEY, JU_JJ TEXT, JU_EW TEXT, JU_J
   JU_LegID TEXT, JU_E2_PickupFrom TEXT, JU_E2_DeliverTo TEXT, JU_PlannedPickupTime TEXT, JU_PickupTimeIn TEXT, JU_PickupTimeOut TEXT,
   JU_WaitPointTimeIn TEXT, JU_WaitPointTimeOut TEXT, JU_EstimatedDeliveryTime TEXT, JU_DeliverTimeIn TEXT, JU_DeliverTimeOut TEXT,
   JU_LegNotes TEXT, JU_MessageStatus TEXT, JU_DeliverySignedFor TEXT, JU_SystemLastEditTimeUtc TEXT);
+-- The certification site: org contacts, applicants (login by HA_EmailAddress, HA_Password the hash),
+-- skills (HS_Category ACC, ASS or SKL), their materials and tests, the tests set for an applicant
+-- (HY) and the applicant's attempts (H3, status as text: Selected, Booked, InProgress, Marked, Pass, Fail).
+CREATE TABLE OrgContact (OC_PK TEXT PRIMARY KEY, OC_OH TEXT, OC_ContactName TEXT, OC_Email TEXT, OC_SystemLastEditTimeUtc TEXT);
+CREATE TABLE HRJobApplicant (HA_PK TEXT PRIMARY KEY, HA_Title TEXT, HA_FullName TEXT, HA_NameSuffix TEXT, HA_DateOfBirth TEXT,
+  HA_Gender TEXT, HA_Address1 TEXT, HA_Address2 TEXT, HA_City TEXT, HA_State TEXT, HA_Postcode TEXT, HA_CountryCode TEXT,
+  HA_EmailAddress TEXT, HA_MobilePhone TEXT, HA_HomePhone TEXT, HA_Fax TEXT, HA_WorkPhone TEXT, HA_WorkPhoneExtension TEXT,
+  HA_ChallengePhraseType TEXT, HA_ChallengePhrase TEXT, HA_NationalityCode TEXT, HA_Password TEXT,
+  HA_AllowAccreditations TEXT DEFAULT 'N', HA_AllowAssessments TEXT DEFAULT 'N', HA_AllowSkillTests TEXT DEFAULT 'N',
+  HA_SystemLastEditTimeUtc TEXT);
+CREATE TABLE JobSkill (HS_PK TEXT PRIMARY KEY, HS_Code TEXT, HS_SkillDescription TEXT, HS_Category TEXT, HS_CountryCode TEXT,
+  HS_SystemLastEditTimeUtc TEXT);
+CREATE TABLE JobSkillMaterial (HM_PK TEXT PRIMARY KEY, HM_HS TEXT, HM_Type TEXT, HM_Description TEXT, HM_Url TEXT,
+  HM_SystemLastEditTimeUtc TEXT);
+CREATE TABLE HRJobSkillTest (HT_PK TEXT PRIMARY KEY, HT_HS TEXT, HT_TestName TEXT, HT_TestDetail TEXT, HT_PassMark NUMERIC,
+  HT_IsCertifiable TEXT DEFAULT 'Y', HT_LockoutDays INTEGER DEFAULT 0, HT_TestUrl TEXT, HT_SystemLastEditTimeUtc TEXT);
+CREATE TABLE HRJobApplicantSkillTest (HY_PK TEXT PRIMARY KEY, HY_HA TEXT, HY_HT TEXT, HY_Status TEXT DEFAULT 'Selected',
+  HY_SystemLastEditTimeUtc TEXT);
+CREATE TABLE HRJobApplicantSkillRatingTest (H3_PK TEXT PRIMARY KEY, H3_HA TEXT, H3_HT TEXT, H3_Status TEXT, H3_SkillTestRating NUMERIC,
+  H3_CompletionDate TEXT, H3_SystemLastEditTimeUtc TEXT);
+-- The random key of the tokens (SecureQueryString), made with the database.
+INSERT INTO StmData (SD_PK, SD_Name, SD_Owner, SD_StringValue)
+  SELECT lower(substr(h, 1, 8) || '-' || substr(h, 9, 4) || '-' || substr(h, 13, 4) || '-' || substr(h, 17, 4) || '-' || substr(h, 21)),
+    'SECUREQUERYSTRINGKEY', '00000000-0000-0000-0000-000000000000', hex(randomblob(64)) FROM (SELECT hex(randomblob(16)) AS h);

@@ -9,7 +9,6 @@ using CargoWise.EntityFramework;
 using CargoWise.Types;
 using Enterprise.Certification.Business;
 using Enterprise.Certification.Web;
-using Enterprise.Registry.Interface;
 using Enterprise.ZArchitecture.Schema;
 using Schema = Enterprise.ZArchitecture.Schema;
 using WebLibrary = Enterprise.ZArchitecture.Web.GUI.WebControls;

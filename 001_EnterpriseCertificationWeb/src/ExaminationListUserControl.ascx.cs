@@ -452,7 +452,7 @@ namespace Enterprise.Certification.Web
 
 		private string GetRedirectUrl(CertificateApplicantSkillTest applicantSkillTest)
 		{
-			return applicantSkillTest.applicant.GetTestUrl(applicantSkillTest.skillTest, ExamQuestionsCountryCode);
+			return applicantSkillTest.Applicant.GetTestUrl(applicantSkillTest.SkillTest, ExamQuestionsCountryCode);
 		}
 
 		private string GetCssClass(CertificateApplicantSkillTest applicantSkillTest)

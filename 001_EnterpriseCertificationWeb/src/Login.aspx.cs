@@ -7,7 +7,6 @@ using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
 using Enterprise.Certification.Business;
 using Enterprise.ZArchitecture.Core;
-using Enterprise.ZArchitecture.Core.BusinessObjectServices;
 using Enterprise.ZArchitecture.Core.Web.Resources;
 using Enterprise.ZArchitecture.Environment;
 using Enterprise.ZArchitecture.Web.GUI;

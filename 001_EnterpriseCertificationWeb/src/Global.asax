@@ -1,0 +1,1 @@
+<%@ Application Inherits="Enterprise.Certification.Web.Global" Language="C#" %>

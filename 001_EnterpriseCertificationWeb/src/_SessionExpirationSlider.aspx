@@ -1,0 +1,6 @@
+<%@ Page Language="C#" Inherits="Enterprise.Certification.Web._SessionExpirationSlider" %>
+<!DOCTYPE html>
+<html>
+<head id="Head1" runat="server"><title></title></head>
+<body><form id="form1" runat="server"></form></body>
+</html>
