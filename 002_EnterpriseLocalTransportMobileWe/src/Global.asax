@@ -1,0 +1,1 @@
+<%@ Application Language="C#" Inherits="Enterprise.LocalTransport.Mobile.WebService.Global" %>
