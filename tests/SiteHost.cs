@@ -66,6 +66,11 @@ namespace Enterprise.Tests
             return Send(new Uri(new Uri(root), path), null);
         }
 
+        public string PostTo(string path, string body)
+        {
+            return Send(new Uri(new Uri(root), path), body);
+        }
+
         /// <summary>Posts the current page's form back with its hidden fields, the given fields and the clicked button.</summary>
         public string Post(string button, params string[] nameValues)
         {
