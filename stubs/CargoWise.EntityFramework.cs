@@ -417,6 +417,18 @@ namespace CargoWise.EntityFramework
             return item;
         }
 
+        /// <summary>An unsaved object under the given key: Load finds it, Save leaves it alone.</summary>
+        internal T Preview<T>(Guid key) where T : BusinessObject, new()
+        {
+            BusinessObject cached;
+            if (byKey.TryGetValue(KeyOf(typeof(T), key), out cached))
+                return (T)cached;
+            var item = new T { Factory = this };
+            item.SetValue(item.PKColumn, key);
+            byKey[KeyOf(typeof(T), key)] = item;
+            return item;
+        }
+
         /// <summary>An empty object that stands for no record; it is never saved.</summary>
         public T GetNull<T>() where T : BusinessObject, new()
         {

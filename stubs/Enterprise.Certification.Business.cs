@@ -187,9 +187,16 @@ namespace Enterprise.Certification.Business
 
         IEnumerable<CertificateApplicantSkillTest> Tests(string countryCode, string category, bool filter = true)
         {
-            if (!applicant.IsInDatabase)
-                return new CertificateApplicantSkillTest[0];
-            return applicant.Factory.Load<CertificateApplicantSkillTest>(new ZQuery(new ColumnSchema("HY_HA"), applicant.PK)).Where(t =>
+            // The support user has no applicant record: every test shows, as an unsaved one under the test's key.
+            var tests = applicant.IsInDatabase
+                ? applicant.Factory.Load<CertificateApplicantSkillTest>(new ZQuery(new ColumnSchema("HY_HA"), applicant.PK))
+                : applicant.Factory.Load<AutoHRJobSkillTest>(new ZQuery()).Select(test =>
+                {
+                    var preview = applicant.Factory.Preview<CertificateApplicantSkillTest>(test.PK);
+                    preview.HY_HT = test.PK;
+                    return preview;
+                }).ToList();
+            return tests.Where(t =>
             {
                 var skill = t.SkillTest.JobSkill;
                 return !filter || skill.HS_Category == category && (string.IsNullOrEmpty(countryCode) || skill.HS_CountryCode.IsEmpty || skill.HS_CountryCode == countryCode);
