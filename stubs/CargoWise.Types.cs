@@ -66,8 +66,6 @@ namespace CargoWise.Types
 
         public Guid ToGuid() { return value; }
 
-        public static ZGuid NewGuid() { return new ZGuid(Guid.NewGuid()); }
-
         public static bool TryParse(string text, out ZGuid result)
         {
             Guid guid;
@@ -100,7 +98,6 @@ namespace CargoWise.Types
         }
 
         public static ZDateTime Today { get { return new ZDateTime(DateTime.Today); } }
-        public static ZDateTime Now { get { return new ZDateTime(DateTime.Now); } }
 
         public bool IsEmpty { get { return !value.HasValue; } }
         public bool IsValid { get { return value.HasValue && value.Value > DateTime.MinValue; } }

@@ -8,10 +8,7 @@ namespace Enterprise.Freight.Common.Business
     public enum DocAddressType
     {
         None,
-        Consignor,
-        Consignee,
         Supplier,
-        PortOfLoading,
         PortOfDischarge
     }
 
@@ -43,7 +40,6 @@ namespace Enterprise.Freight.Common.Business
     public class RefContainer : BusinessObject
     {
         public ZString RC_Code { get => Get<ZString>(); set => Set(value); }
-        public ZString RC_Description { get => Get<ZString>(); set => Set(value); }
     }
 
     [Table("JobContainer", "JC")]

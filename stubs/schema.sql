@@ -18,7 +18,7 @@ CREATE TABLE RefCountry (RN_PK TEXT PRIMARY KEY, RN_Code TEXT, RN_Desc TEXT, RN_
 CREATE TABLE RefUNLOCO (RL_PK TEXT PRIMARY KEY, RL_Code TEXT, RL_PortName TEXT, RL_RN_NKCountryCode TEXT, RL_TimeZone TEXT,
   RL_SystemLastEditTimeUtc TEXT);
 CREATE TABLE OrgHeader (OH_PK TEXT PRIMARY KEY, OH_Code TEXT, OH_FullName TEXT, OH_SystemLastEditTimeUtc TEXT);
-CREATE TABLE RefContainer (RC_PK TEXT PRIMARY KEY, RC_Code TEXT, RC_Description TEXT, RC_SystemLastEditTimeUtc TEXT);
+CREATE TABLE RefContainer (RC_PK TEXT PRIMARY KEY, RC_Code TEXT, RC_SystemLastEditTimeUtc TEXT);
 CREATE TABLE JobDocAddress (E2_PK TEXT PRIMARY KEY, E2_AddressType TEXT, E2_CompanyName TEXT, E2_Address1 TEXT, E2_Address2 TEXT,
   E2_City TEXT, E2_State TEXT, E2_PostCode TEXT, E2_Contact TEXT, E2_Phone TEXT, E2_SystemLastEditTimeUtc TEXT);
 CREATE TABLE JobContainer (JC_PK TEXT PRIMARY KEY, JC_RC TEXT, JC_ContainerNum TEXT, JC_GrossWeight NUMERIC, JC_GrossWeightUQ TEXT,
