@@ -129,6 +129,7 @@ namespace CargoWise.EntityFramework
                 return;
             Values[column] = raw;
             Changed.Add(column);
+            errors.Remove(column);
         }
 
         /// <summary>The object whose key the column holds, loaded through the same factory.</summary>

@@ -293,7 +293,7 @@ namespace Enterprise.Certification.Business
                 return null;
             }
             var applicant = factory.New<CertificateApplicant>();
-            foreach (var column in query.AllKeys.Where(k => System.Text.RegularExpressions.Regex.IsMatch(k, "^HA_[A-Za-z0-9]+$")))
+            foreach (var column in query.AllKeys.Where(k => System.Text.RegularExpressions.Regex.IsMatch(k, "^HA_[A-Za-z0-9]+$") && query[k] != ""))
                 applicant.SetValue(column, query[column]);
             applicant.SetNewPassword();
             factory.Save();

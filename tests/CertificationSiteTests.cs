@@ -1,5 +1,6 @@
 using System;
 using System.Net;
+using System.Text.RegularExpressions;
 using Enterprise.Recruiter.Business;
 using Enterprise.ZArchitecture.Environment;
 using Xunit;
@@ -26,8 +27,10 @@ namespace Enterprise.Tests
             Assert.Contains("Login Failed", browser.Page);
             browser.Post("SigninBtn", "LoginNameTextBox", CertificationSite.Email, "PasswordTextBox", CertificationSite.Password, "CountryDropDown", "");
             Assert.Contains("Country Code is required.", browser.Page);
-
-            Assert.EndsWith("/AllAccreditations.aspx", site.SignIn().Address.AbsolutePath);
+            browser.Post("SigninBtn", "LoginNameTextBox", "", "PasswordTextBox", CertificationSite.Password, "CountryDropDown", "AU");
+            Assert.Contains("User Name is required.", browser.Page);
+            browser.Post("SigninBtn", "LoginNameTextBox", CertificationSite.Email, "PasswordTextBox", CertificationSite.Password, "CountryDropDown", "AU");
+            Assert.EndsWith("/AllAccreditations.aspx", browser.Address.AbsolutePath);
         }
 
         [Fact]
@@ -72,7 +75,13 @@ namespace Enterprise.Tests
                 browser.Get("AllAccess/Register.aspx");
                 browser.Post("SaveButton", "FullNameTextBox", "Eve New", "EmailTextBox", "eve@example.com");
                 Assert.Contains("Your account registration request has been submitted", browser.Page);
-                Assert.Contains("eve@example.com", CertificationSite.MailTo("boss@example.com"));
+                var request = Regex.Match(CertificationSite.MailTo("boss@example.com"), "name=\"v\" value=\"([^\"]+)\"").Groups[1].Value;
+                browser.PostTo("CreateUser.aspx", "v=" + WebUtility.UrlEncode(request));
+                var password = Regex.Match(CertificationSite.MailTo("eve@example.com"), "Your password is: (\\S+)").Groups[1].Value;
+                browser = site.SignIn("eve@example.com", password);
+                Assert.Contains("Eve New", browser.Get("EditProfile.aspx"));
+                browser.Post("SaveButton", "CityTextBox", "Perth");
+                Assert.Contains("Your profile has been updated.", browser.Page);
             }
             finally { site.Setting(RecruiterDataRegistry.Instance.RegistrationApprover, ""); }
 
