@@ -173,6 +173,12 @@ namespace Enterprise.Tests
             Assert.Equal("SLOT9", full.ContainerPickupSlotReference);
             Assert.Equal("SLOT9", full.PickupSlotRef);
             Assert.Equal("", full.ContainerReleaseNumber);
+
+            data.Leg.JU_JJ = ZGuid.Missing;
+            factory.Save();
+            loose = service.GetLegs(data.Driver1.PK, key).WebLegList[1];
+            Assert.Equal("", loose.Client);
+            Assert.Equal("", loose.Handling);
         }
 
         [Fact]
@@ -243,14 +249,15 @@ namespace Enterprise.Tests
         }
 
         [Fact]
-        public void ConfirmPasswordGivesTheMobileSettingsPassword()
+        public void ConfirmPasswordChecksTheMobileSettingsPassword()
         {
             new RawDataRegistry().LocalTransportMobileSettingsPassword.SetValue(company.PK, Guid.Empty, Guid.Empty, "1234");
 
             var response = service.ConfirmPassword(data.Driver1.PK, "TOPSECRET", key);
 
-            Assert.Equal("1234", response.StringField);
+            Assert.Equal("", response.StringField);
             Assert.Equal(data.ClientLoginKey, response.ClientLoginKey);
+            Assert.Equal("1234", service.ConfirmPassword(data.Driver1.PK, "1234", key).StringField);
         }
 
         static void AssertRejected(ExceptionActor actor, Action call)
@@ -283,6 +290,8 @@ namespace Enterprise.Tests
             departments.Load<GlbDepartment>(new ZQuery()).ForEach(d => d.Delete());
             departments.Save();
             AssertRejected(ExceptionActor.IncorrectUserCredentials, () => call(key));
+            // A rejected call leaves no driver as the current user.
+            Assert.Null(Enterprise.Environment.Env.CurrentUser);
         }
     }
 }

@@ -225,7 +225,9 @@ namespace Enterprise.LocalTransport.Mobile.WebService
         {
             using (var env = new EnvController(key))
             {
-                return new StringRespsonse() { ClientLoginKey = env.LoginKey, StringField = this.GetSettingsPasswordFromRegistry() };
+                // The settings password is sent back only when the given password matches it.
+                var settingsPassword = this.GetSettingsPasswordFromRegistry();
+                return new StringRespsonse() { ClientLoginKey = env.LoginKey, StringField = password == settingsPassword ? settingsPassword : "" };
             }
         }
 

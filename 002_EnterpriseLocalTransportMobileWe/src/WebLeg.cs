@@ -15,13 +15,12 @@ namespace Enterprise.LocalTransport.Mobile.WebService
   public class WebLeg
   {
     /// <summary>
-    /// Change token for a leg: it combines the leg key with the long-time text of the cartage's and
-    /// the leg's last-modified stamps. Only the time of day is used, so edits made at the same
-    /// clock time on different days give the same text. Cartage and its Logs must be non-null here.
+    /// Change token for a leg: it combines the leg key with the ticks of the cartage's (none for a
+    /// leg with no cartage) and the leg's last-modified stamps, so an edit on another day changes it.
     /// </summary>
     public static int GetHashCode(CommonCartageLeg leg)
     {
-      return (leg.PK.ToString() + leg.Cartage.Logs.LastModifiedDate.ToLongTimeString() + leg.Logs.LastModifiedDate.ToLongTimeString()).GetHashCode();
+      return (leg.PK.ToString() + (leg.Cartage == null ? "" : leg.Cartage.Logs.LastModifiedDate.ToDateTime().Ticks.ToString()) + leg.Logs.LastModifiedDate.ToDateTime().Ticks).GetHashCode();
     }
 
     public WebLeg()
@@ -156,8 +155,8 @@ namespace Enterprise.LocalTransport.Mobile.WebService
       // text is already present and the next note is non-empty, so empty notes add no blank lines.
       Handling = string.Empty;
       var noteTypeDescription = PredefinedNoteTypes.Instance.HandlingInstructions.Description;
-      // Unlike the fields above, this dereferences leg.Cartage without a null check.
-      StmNote[] notes = leg.Cartage.Notes.FindByDescription(noteTypeDescription);
+      // A leg with no cartage has no handling notes.
+      StmNote[] notes = leg.Cartage == null ? new StmNote[0] : leg.Cartage.Notes.FindByDescription(noteTypeDescription);
       foreach (StmNote note in notes)
       {
         if (this.Handling != string.Empty && note.ST_NoteDataAsTextConcatenatedAndTrimmed != string.Empty)

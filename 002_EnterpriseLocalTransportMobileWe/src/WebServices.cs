@@ -173,7 +173,16 @@ and GE_IsActive = 'Y'";
 
         public EnvController(AccessKey key)
         {   
-            Login(key);     // Authenticates the key and sets the user context
+            try
+            {
+                Login(key);     // Authenticates the key and sets the user context
+            }
+            catch
+            {
+                // A using block does not dispose what its constructor failed to build.
+                ((IDisposable)this).Dispose();
+                throw;
+            }
 
             // need to initialise environment because some transport logic needs to access the Environment.
             Initialiser.InitialiseForWebServices(Db.ServerName, Db.DatabaseName);         
