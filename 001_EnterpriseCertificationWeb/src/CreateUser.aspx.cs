@@ -43,8 +43,9 @@ namespace Enterprise.Certification.Web
                          "A new user account for {0} - {1} has been created. An email containing the username and password has been sent to the new user.", applicant.HA_FullName, applicant.HA_EmailAddress);                   
                 }
             }
-            catch (QueryStringException)
+            catch (QueryStringException ex)
             {
+                ReportError(ex.Message, ZString.Get(ResourceStringCategory.Application, "b4f1c0a2-6f3e-4d8a-9c57-2e1d7a3b9f60", "Invalid Request"));
             }
         }
 

@@ -229,12 +229,18 @@ namespace Enterprise.Certification.Web
 			row.CssClass = "gridHeader";
 			row.Cells[TestNameColumn].Text = Res._GetString((ushort)57393, "be2a976d-084c-443b-9039-d37be2216d47", "Test Name");
 
-			if (ShowPassMark)
+			// As in OnInit, the pass mark comes before Status only in accreditation style.
+			if (ShowPassMark && UseAccreditationStyle)
 			{
 				AddNewCell(row.Cells, Res._GetString((ushort)57393, "557d6e14-3822-4781-abbf-2f7989800e59", "Pass Mark"));
 			}
 
 			AddNewCell(row.Cells, StatusHeaderText);
+
+			if (ShowPassMark && !UseAccreditationStyle)
+			{
+				AddNewCell(row.Cells, Res._GetString((ushort)57393, "557d6e14-3822-4781-abbf-2f7989800e59", "Pass Mark"));
+			}
 
 			if (ShowCompletedDate && !UseAccreditationStyle)
 			{
