@@ -70,7 +70,7 @@ namespace Enterprise.Certification.Web
                     foreach (var code in CommonCountryCodes)
                         countryCodes.AddPair(code, GetCountryName(code));
 
-                    countryCodes.AddPair("", "------------------------------");;
+                    countryCodes.AddPair("", "------------------------------");
                     countryCodes.AddPair(GlobalCountryCode, Res.Get(C.System_Global));
                     countryCodes.AddPair("", "------------------------------");
 

@@ -64,5 +64,5 @@ namespace Enterprise.Certification.Web
         {
             get { return (PasswordChangerBizO)DataSource; }
         }
-    };
+    }
 }

@@ -12,11 +12,11 @@ namespace Enterprise.Certification.Web
 			{
 				// A custom event with an explicit backing delegate; OnSaved checks it for null
 				// because it may have no subscribers.
-				saved = (EventHandler)Delegate.Combine(saved, value);
+				saved += value;
 			}
 			remove
 			{
-				saved = (EventHandler)Delegate.Remove(saved, value);
+				saved -= value;
 			}
 		}
 

@@ -26,9 +26,9 @@ namespace Enterprise.Certification.Web
 		private const int TestNameColumn = 0;
 
 		/// <summary>
-		/// PassMark1 column index
+		/// Column index of the pass mark shown before Status
 		/// </summary>
-		private const int PassMark1Column = 1;
+		private const int PassMarkBeforeStatusColumn = 1;
 
 		/// <summary>
 		/// Status column index
@@ -36,9 +36,9 @@ namespace Enterprise.Certification.Web
 		private const int StatusColumn = 2;
 
 		/// <summary>
-		/// PassMark2 column index
+		/// Column index of the pass mark shown after Status
 		/// </summary>
-		private const int PassMark2Column = 3;
+		private const int PassMarkAfterStatusColumn = 3;
 
 		/// <summary>
 		/// CompletedDate column index
@@ -113,7 +113,7 @@ namespace Enterprise.Certification.Web
 
 		private static String StatusHeaderText
 		{
-			get { return Res._GetString((ushort)57393, "f1b3673a-0c32-4702-b6a9-f4634e7d5cff", "Last Result"); }
+			get { return Res._GetString(57393, "f1b3673a-0c32-4702-b6a9-f4634e7d5cff", "Last Result"); }
 		}
 
 		#endregion
@@ -137,8 +137,8 @@ namespace Enterprise.Certification.Web
 					// In accreditation style the pass mark is shown in the column before Status.
 					// Otherwise it is shown in the column after Status.
 					var passMarkColumnIndex = UseAccreditationStyle
-						                          ? PassMark1Column
-						                          : PassMark2Column;
+						                          ? PassMarkBeforeStatusColumn
+						                          : PassMarkAfterStatusColumn;
 
 					TestsGridView.Columns[passMarkColumnIndex].Visible = true;
 				}
@@ -227,29 +227,29 @@ namespace Enterprise.Certification.Web
 		{
 			row.Cells[TestNameColumn].ColumnSpan = 1;
 			row.CssClass = "gridHeader";
-			row.Cells[TestNameColumn].Text = Res._GetString((ushort)57393, "be2a976d-084c-443b-9039-d37be2216d47", "Test Name");
+			row.Cells[TestNameColumn].Text = Res._GetString(57393, "be2a976d-084c-443b-9039-d37be2216d47", "Test Name");
 
 			// As in OnInit, the pass mark comes before Status only in accreditation style.
 			if (ShowPassMark && UseAccreditationStyle)
 			{
-				AddNewCell(row.Cells, Res._GetString((ushort)57393, "557d6e14-3822-4781-abbf-2f7989800e59", "Pass Mark"));
+				AddNewCell(row.Cells, Res._GetString(57393, "557d6e14-3822-4781-abbf-2f7989800e59", "Pass Mark"));
 			}
 
 			AddNewCell(row.Cells, StatusHeaderText);
 
 			if (ShowPassMark && !UseAccreditationStyle)
 			{
-				AddNewCell(row.Cells, Res._GetString((ushort)57393, "557d6e14-3822-4781-abbf-2f7989800e59", "Pass Mark"));
+				AddNewCell(row.Cells, Res._GetString(57393, "557d6e14-3822-4781-abbf-2f7989800e59", "Pass Mark"));
 			}
 
 			if (ShowCompletedDate && !UseAccreditationStyle)
 			{
-				AddNewCell(row.Cells, Res._GetString((ushort)57393, "3acd3638-91bb-493c-999f-ca9f1e0a49d8", "Completed Date"));
+				AddNewCell(row.Cells, Res._GetString(57393, "3acd3638-91bb-493c-999f-ca9f1e0a49d8", "Completed Date"));
 			}
 
 			if (ShowSkillName)
 			{
-				AddNewCell(row.Cells, Res._GetString((ushort)57393, "89127de9-e81c-4445-b66f-63790fac6b73", "Accreditations"));
+				AddNewCell(row.Cells, Res._GetString(57393, "89127de9-e81c-4445-b66f-63790fac6b73", "Accreditations"));
 			}
 
 			var newRow = new GridViewRow(row.RowIndex + 1, -1,
@@ -317,10 +317,10 @@ namespace Enterprise.Certification.Web
 			((TableCell)statusPlaceHolder.Parent).CssClass = GetCssClass(applicantSkillTest);
 			if (UseAccreditationStyle)
 			{
-				var lctl = new LiteralControl();
-				lctl.Text = GetLastResultString(applicantSkillTest);
+				var lastResultLiteral = new LiteralControl();
+				lastResultLiteral.Text = GetLastResultString(applicantSkillTest);
 
-				statusPlaceHolder.Controls.Add(lctl);
+				statusPlaceHolder.Controls.Add(lastResultLiteral);
 				return;
 			}
 
@@ -347,7 +347,7 @@ namespace Enterprise.Certification.Web
 		private LinkButton CreateTestHyperlink(CertificateApplicantSkillTest applicantSkillTest, string text)
 		{
 			var linkButton = new LinkButton();
-			linkButton.ToolTip = Res._GetString((ushort)57393, "bf01ce21-2c0e-401f-b1a3-a2059ba03a6a", "Click here to take the exam");
+			linkButton.ToolTip = Res._GetString(57393, "bf01ce21-2c0e-401f-b1a3-a2059ba03a6a", "Click here to take the exam");
 			linkButton.Text = text;
 			// The primary key travels in CommandArgument so the click handler can load the record
 			// again on postback.
@@ -377,9 +377,9 @@ namespace Enterprise.Certification.Web
 					String message;
 
 					// A super user has no applicant record, so only an alert is shown.
-					if (((WebUser)((BasePage)this.Page).AppInstance.SiteUser).IsSuperUser)
+					if (((BasePage)this.Page).AppInstance.SiteUser.IsSuperUser)
 					{
-						message = Res._GetString((ushort) 57393,
+						message = Res._GetString(57393,
 							"036dfcbe-fcc4-4cda-8e13-173eb920e142",
 							"Exams are not available for CargoWise support user - No actual user record in the database");
 					}
@@ -387,17 +387,17 @@ namespace Enterprise.Certification.Web
 					         && !applicantSkillTest.RatingTest.CanResitTest)
 					{
 						message = applicantSkillTest.SkillTest.IsCertifiable
-							          ? Res._GetString((ushort) 57393,
+							          ? Res._GetString(57393,
 								          "a5a184e3-a743-4d26-b9cd-cf5bb8d2fb02",
 								          "You have to wait for {0} day(s) after your last attempt to resit the exam.",
 								          applicantSkillTest.SkillTest.LockoutDays)
-							          : Res._GetString((ushort) 57393,
+							          : Res._GetString(57393,
 								          "e3b87112-5846-4148-81d5-028f85037744",
 								          "You have previously attempted this test.");
 					}
 					else
 					{
-						message = Res._GetString((ushort) 57393,
+						message = Res._GetString(57393,
 							"6ddc8c9a-a622-4239-ab74-48247834044d",
 							"This will open the Examination page in a new window. Are you sure?");
 						shouldLaunchExam = true;
@@ -495,8 +495,7 @@ namespace Enterprise.Certification.Web
 
 				if (ShowCompletedDate)
 				{
-					ZDateTime dt = lastTest.CompletionDate;
-					if (dt.IsValid)
+					if (lastTest.CompletionDate.IsValid)
 					{
 						if (lastResultString.Length > 0)
 							lastResultString += " - ";
@@ -514,11 +513,11 @@ namespace Enterprise.Certification.Web
 			{
 				case HRJobApplicantSkillRatingTest.StatusEnum.Pass:
 				case HRJobApplicantSkillRatingTest.StatusEnum.Fail:
-					return Res._GetString((ushort)57393, "b799cf1b-e5c9-402d-b68d-5b229447ad40", "Retake");
+					return Res._GetString(57393, "b799cf1b-e5c9-402d-b68d-5b229447ad40", "Retake");
 				case HRJobApplicantSkillRatingTest.StatusEnum.Booked:
 				case HRJobApplicantSkillRatingTest.StatusEnum.Selected:
 				default:
-					return Res._GetString((ushort)57393, "ae24dff3-5cf7-4009-a024-9a71874ff4b7", "Start Test");
+					return Res._GetString(57393, "ae24dff3-5cf7-4009-a024-9a71874ff4b7", "Start Test");
 			}
 		}
 
@@ -534,11 +533,11 @@ namespace Enterprise.Certification.Web
 					// A failed test that may be resat shows "Retake" as a link. One that may not
 					// yet be resat shows the failing score.
 					return applicantSkillTest.RatingTest.CanResitTest
-											? Res._GetString((ushort)57393, "b799cf1b-e5c9-402d-b68d-5b229447ad40", "Retake")
+											? Res._GetString(57393, "b799cf1b-e5c9-402d-b68d-5b229447ad40", "Retake")
 											: string.Format("{0} ({1}%)", applicantSkillTest.Status, applicantSkillTest.RatingTest.H3_SkillTestRating);
 				case HRJobApplicantSkillRatingTest.StatusEnum.Booked:
 				case HRJobApplicantSkillRatingTest.StatusEnum.Selected:
-					return Res._GetString((ushort)57393, "ae24dff3-5cf7-4009-a024-9a71874ff4b7", "Start Test");
+					return Res._GetString(57393, "ae24dff3-5cf7-4009-a024-9a71874ff4b7", "Start Test");
 				default:
 					return applicantSkillTest.Status;
 			}

@@ -78,7 +78,7 @@ namespace Enterprise.Certification.Web
             
             if(RestrictedContentDictionary.TryGetValue( requestPhysicalPath, out securityFlag ))
             {
-                switch(securityFlag.ToString())
+                switch(securityFlag)
                 {
                     case "ACC":
                         result = SiteUser.AllowAccreditations;

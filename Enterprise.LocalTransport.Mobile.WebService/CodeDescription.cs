@@ -31,12 +31,12 @@ namespace Enterprise.LocalTransport.Mobile.WebService
 			RelatedEntityPK = Guid.Empty;
 		}
 
-		public CodeDescription(Guid pk, string code, string description, Guid relatedEntityPK, CodeDescriptionType CodeDescriptionType)
+		public CodeDescription(Guid pk, string code, string description, Guid relatedEntityPK, CodeDescriptionType type)
 		{
 			this.PK = pk;
 			this.Code = code;
 			this.Description = description;
-			this.Type = CodeDescriptionType;
+			this.Type = type;
 			this.RelatedEntityPK = relatedEntityPK;
 		}
 

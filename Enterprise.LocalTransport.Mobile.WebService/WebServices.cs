@@ -152,8 +152,8 @@ and GE_IsActive = 'Y'";
                     Guid newPK = new Guid(reader[pkColumn].ToString());
                     String code = reader[codeColumn].ToString();
                     String description = reader[descriptionColumn].ToString();
-                    Guid prevPK = ((relatedEntityColumn != "") && (!(reader[relatedEntityColumn] is DBNull))) ? new Guid(reader[relatedEntityColumn].ToString()) : Guid.Empty;
-                    list.Add(new CodeDescription(newPK, code, description, prevPK, type));
+                    Guid relatedEntityPK = ((relatedEntityColumn != "") && (!(reader[relatedEntityColumn] is DBNull))) ? new Guid(reader[relatedEntityColumn].ToString()) : Guid.Empty;
+                    list.Add(new CodeDescription(newPK, code, description, relatedEntityPK, type));
                 }
             }
             return list;
